@@ -1,0 +1,24 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using PathologicalGames;
+
+public class ReallySimpleParticleSpawner : MonoBehaviour {
+
+	public string poolName;
+	public ParticleSystem prefab;
+	public float spawnInterval = 1f;
+	
+	void Start() {
+		StartCoroutine( ParticleSpawner() );
+	}
+
+
+	IEnumerator ParticleSpawner() {
+		while( true ) {
+			// The pool is looked up by name on every spawn, at this object's current position.
+			PoolManager.Pools[poolName].Spawn(prefab, transform.position, transform.rotation);
+			yield return new WaitForSeconds(spawnInterval);
+		}
+	}
+}
