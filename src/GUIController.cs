@@ -118,7 +118,8 @@ public class GUIController : MonoBehaviour {
 
 	void Main_Menu_Acheivements ()
 	{
-
+		Prime31.GameServicesCombo.showAchievements ();
+		RegularButtonSound ();
 	}
 
 	void Main_Menu_Credits ()

@@ -96,7 +96,7 @@ public class GameController : MonoBehaviour
 
 	public void PostScore (int score)
 	{
-
+		GameServicesCombo.submitScore (score);
 	}
 
 	/// <summary>

@@ -41,7 +41,8 @@ public class GameTests : SceneTest {
 
     [Fact]
     public void Menu_buttons_bring_in_their_menus() {
-        Run("1");
+        Run("1", "Main_Menu_Acheivements");
+        Assert.Contains("GameServicesCombo.showAchievements()\nsound button", output.ToString());
         var panels = new[] { gui.main_menu, gui.options_menu, gui.pause_menu, gui.game_menu, gui.game_over_screen, gui.credits, gui.tutorial };
         foreach (var (button, menu) in new[] {
             ("Main_Menu_Options", Menu.Options), ("Options_Save", Menu.Main), ("Main_Menu_Credits", Menu.Credits), ("Credits_Ok", Menu.Main),
@@ -202,6 +203,7 @@ public class GameTests : SceneTest {
         Assert.Equal(Mathf.RoundToInt(game.score).ToString(), gui.eol_score_text.Text);
         Assert.Contains("sound game_end", output.ToString());
         Assert.Contains("EtceteraAndroid.askForReview(", output.ToString());
+        Assert.Contains("GameServicesCombo.submitScore(" + gui.eol_score_text.Text + ")", output.ToString());
         int Adverts() => Regex.Matches(output.ToString(), "showInterstitial").Count;
         var adverts = Adverts();
         Run("59");

@@ -1,6 +1,6 @@
-// Stand-ins for the Prime31 plug-ins (adverts, Facebook and Twitter sharing, the Android store
-// review prompt). None of these services is rebuilt: each call prints what it was asked,
-// parameters included.
+// Stand-ins for the Prime31 plug-ins (adverts, Facebook and Twitter sharing, game services, the
+// Android store review prompt). None of these services is rebuilt: each call prints what it was
+// asked, parameters included.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +27,11 @@ namespace Prime31 {
 
     public static class TwitterCombo {
         public static void init(string consumerKey, string consumerSecret) => Plugin.Say("TwitterCombo.init", consumerKey, consumerSecret);
+    }
+
+    public static class GameServicesCombo {
+        public static void showAchievements() => Plugin.Say("GameServicesCombo.showAchievements");
+        public static void submitScore(int score) => Plugin.Say("GameServicesCombo.submitScore", score);
     }
 }
 
