@@ -132,6 +132,8 @@ public class GameScene {
         s.pause_button.AddComponent<ScreenRatioAdapt>();
 
         SwitchOn();
+        // The first frame runs before anything can be pressed, as the player shows it.
+        Engine.Frame(1 / 60f);
         return s;
     }
 

@@ -29,7 +29,6 @@ public class GameTests : SceneTest {
 
     [Fact]
     public void Start_brings_up_the_main_menu_with_saved_volumes_and_an_advert() {
-        Run("1");
         Assert.Equal(Menu.Main, gui.current_menu);
         Assert.True(gui.main_menu.gameObject.activeSelf);
         Assert.Equal(1f, gui.music_source.volume);
@@ -41,7 +40,7 @@ public class GameTests : SceneTest {
 
     [Fact]
     public void Menu_buttons_bring_in_their_menus() {
-        Run("1", "Main_Menu_Acheivements");
+        Run("Main_Menu_Acheivements");
         Assert.Contains("GameServicesCombo.showAchievements()\nsound button", output.ToString());
         var panels = new[] { gui.main_menu, gui.options_menu, gui.pause_menu, gui.game_menu, gui.game_over_screen, gui.credits, gui.tutorial };
         foreach (var (button, menu) in new[] {
@@ -98,7 +97,6 @@ public class GameTests : SceneTest {
 
     [Fact]
     public void Animations_follow_the_state_speed_and_direction() {
-        Run("1");
         Assert.Equal("idle", sprite.GetCurAnim().name);
         Run("Main_Menu_Play", "10");
         Assert.Equal("run", sprite.GetCurAnim().name);

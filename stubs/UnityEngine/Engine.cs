@@ -20,8 +20,6 @@ namespace UnityEngine {
             Time.frameCount = 0;
             Input.Clear();
             Application.hasQuit = false;
-            Screen.width = 1280;
-            Screen.height = 720;
         }
 
         /// <summary>
@@ -47,8 +45,9 @@ namespace UnityEngine {
     }
 
     public static class Time {
-        public static float time, deltaTime, timeScale = 1;
-        public static int frameCount;
+        public static float deltaTime, timeScale = 1;
+        internal static float time;
+        internal static int frameCount;
     }
 
     public enum KeyCode { Space, Escape }
