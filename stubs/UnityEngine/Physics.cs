@@ -62,7 +62,7 @@ namespace UnityEngine {
 
         internal static void Step(float dt) {
             var colliders = Colliders();
-            foreach (var body in colliders.Select(c => c.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList()) {
+            foreach (var body in colliders.Select(c => c.GetComponent<Rigidbody2D>()).Where(b => b != null).Distinct().ToList()) {
                 var box = body.GetComponent<Collider2D>();
                 var others = colliders.Where(c => c.gameObject != body.gameObject).ToList();
                 float was_bottom = box.bottom;
