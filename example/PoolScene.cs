@@ -41,12 +41,16 @@ public class PoolScene {
         return s;
     }
 
+    public static void Frames(int n) {
+        for (int i = 0; i < n; i++) Engine.Frame(1 / 60f);
+    }
+
     /// <summary>
     /// Runs the frames, then prints each AudioSource that the Audio pool holds, with its pitch.
     /// </summary>
     public static void Run(int frames) {
         var s = Build();
-        for (int i = 0; i < frames; i++) Engine.Frame(1 / 60f);
+        Frames(frames);
         foreach (Transform t in s.audio.transform)
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} pitch {1:0.00}", t.name, t.GetComponent<AudioSource>().pitch));
     }
