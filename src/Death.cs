@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Holds the sprite animation and share image for one death type.
 /// </summary>
-public class Death : MonoBehaviour {
+[System.Serializable]
+public class Death {
 
 	public Obstacle.DeathType type;
 	public string sprite_name;

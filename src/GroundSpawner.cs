@@ -67,6 +67,7 @@ public class GroundSpawner : MonoBehaviour {
         for (int i = 0; i < ground_objects.Count; i++) {
             if (!ground_objects[i].gameObject.activeSelf || ground_objects == null) {
                 ground_objects.Remove(ground_objects[i]);
+                i--;
             }
         }
     }

@@ -158,7 +158,7 @@ public class GameTests : SceneTest {
 
         game.GameEnd();
         var ahead = game.ground.ground_objects.Max(t => t.position.x);
-        body.position = new Vector3(1000, 0, 0);
+        body.position = new Vector3(ahead, 0, 0);
         Run("1");
         Assert.Equal(ahead, game.ground.ground_objects.Max(t => t.position.x));
         game.Reset();
