@@ -13,12 +13,12 @@ public class ScreenRatioAdapt : MonoBehaviour {
 		// becomes 200*1.78, about 356.
 		Vector2 rect = new Vector2(initial_position.x / 3.0f * 2.0f, initial_position.y);
 		
-		float width = (float)Screen.width;
-		float height = (float)Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		
 		float aspect = (width/height);
 		
-		Vector2 newrect = new Vector2((float)rect.x * aspect, rect.y);
+		Vector2 newrect = new Vector2(rect.x * aspect, rect.y);
 		transform.localPosition = new Vector3(newrect.x, newrect.y, transform.localPosition.z);
 	}
 }
