@@ -40,7 +40,7 @@ public class GroundSpawner : MonoBehaviour {
         foreach(Transform item in ground_objects) {
             LevelPart level_part = item.gameObject.GetComponent<LevelPart>();
             if (level_part != null) {
-                item.gameObject.GetComponent<LevelPart>().ResetCoins();
+                level_part.ResetCoins();
             }
             pool.Despawn(item);
         }
@@ -131,7 +131,7 @@ public class GroundSpawner : MonoBehaviour {
                 if (level_part != null) {
                     // Coins are restored before despawning, so the piece comes back full on its
                     // next spawn.
-                    item.gameObject.GetComponent<LevelPart>().ResetCoins();
+                    level_part.ResetCoins();
                 }
                 pool.Despawn(item);
             }
